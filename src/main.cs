@@ -440,20 +440,20 @@ public class main : MonoBehaviour
 
         if (playing)
         {
+            // The step that finds the clip end stops before reading samples or recording and
+            // replaying cues, so no index passes the clip or the track length.
+            if (AS.time >= globalduration)
+            {
+                playing = false;
+                AS.Stop();
+                return;
+            }
             if (Input.GetKey(KeyCode.S))
             {
                 // Maps the playback position in seconds to an interleaved sample index. Holding S
                 // drives intensity from the waveform amplitude times five.
                 int pos = (int)(playingpos * clipsize / AS.clip.length);
                 slider.value = (float)(samples[pos] * 5);
-            }
-
-            // Playback stops at the clip end, so cue indices derived from AS.time stay inside the
-            // track length set in initclipgraph.
-            if (AS.time >= globalduration)
-            {
-                playing = false;
-                AS.Stop();
             }
 
             // Only the one armed track records, and recording happens before play() so the lights
@@ -474,8 +474,10 @@ public class main : MonoBehaviour
 
         tpos.transform.localPosition = new Vector3(tp + rtdatas.rect.x, tpos.transform.localPosition.y, tpos.transform.localPosition.z);
 
-        // Shows minutes, seconds and hundredths, for example 75.42 s as 01:15:42.
-        E.text = ((uint)(AS.time / 60)).ToString("00") + ":" + ((uint)(AS.time % 60)).ToString("00") + ":" + ((AS.time - ((uint)AS.time)) * 100).ToString("00");
+        // Shows minutes, seconds and hundredths, for example 75.42 s as 01:15:42; the time is
+        // rounded to hundredths first, so that 1.99999 s shows as 00:02:00, not 00:01:100.
+        uint hs = (uint)Math.Round(AS.time * 100);
+        E.text = (hs / 6000).ToString("00") + ":" + (hs / 100 % 60).ToString("00") + ":" + (hs % 100).ToString("00");
         E2.text = AS.time.ToString("0.###");
 
         for (int i = 0; i < records.Length; i++)
