@@ -644,8 +644,8 @@ public class main : MonoBehaviour
     {
         var url = string.Format("file://{0}", soundpath);
         AS.Stop();
-        // The clip is requested as MPEG regardless of the chosen extension.
-        using (UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(url, AudioType.MPEG))
+        // A .wav is requested as WAV, anything else as MPEG.
+        using (UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip(url, soundpath.ToLower().EndsWith(".wav") ? AudioType.WAV : AudioType.MPEG))
         {
             yield return www.SendWebRequest();
             if (www.result == UnityWebRequest.Result.ConnectionError)
