@@ -701,10 +701,10 @@ public class main : MonoBehaviour
                         Color maxintecol = new Color(0, 0, 0);
                         for (int r = 0; r < records.Length; r++)
                         {
-                            // Here each light's block is offset by d * clip length in seconds, not
-                            // by the _nsamples stride play() uses, and the index is checked
-                            // against the array length so reads past the end count as zero.
-                            int npos = (int)(pos + d * AS.clip.length);
+                            // Each light's block is offset by the _nsamples stride play() uses,
+                            // and the index is checked against the array length so reads past the
+                            // end count as zero.
+                            int npos = pos + d * records[r]._nsamples;
                             // Room and back cue intensities are halved before export; stored cues
                             // carry the slider-times-two scale that intensitychange gives these
                             // groups, so 2.0 recorded becomes full output.
@@ -736,7 +736,7 @@ public class main : MonoBehaviour
                         Color maxintecol = new Color(0, 0, 0);
                         for (int r = 0; r < records.Length; r++)
                         {
-                            int npos = (int)(pos + d * AS.clip.length);
+                            int npos = pos + d * records[r]._nsamples;
                             float f = npos < records[r].cirgb.Length ? records[r].cirgb[npos] / 2 : 0;
                             if (f != 0)
                             {
@@ -763,7 +763,7 @@ public class main : MonoBehaviour
                         Color maxintecol = new Color(0, 0, 0);
                         for (int r = 0; r < records.Length; r++)
                         {
-                            int npos = (int)(pos + d * AS.clip.length);
+                            int npos = pos + d * records[r]._nsamples;
                             // Face RGB cues are doubled before export, undoing the
                             // slider-times-0.5 scale of that group, so 0.5 recorded becomes full
                             // output.
@@ -793,7 +793,7 @@ public class main : MonoBehaviour
                         Color maxintecol = new Color(0, 0, 0);
                         for (int r = 0; r < records.Length; r++)
                         {
-                            int npos = (int)(pos + d * AS.clip.length);
+                            int npos = pos + d * records[r]._nsamples;
                             float f = npos < records[r].fimono.Length ? records[r].fimono[npos] : 0;
                             if (f != 0)
                             {
