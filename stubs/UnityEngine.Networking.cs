@@ -13,14 +13,11 @@ namespace UnityEngine.Networking
     {
         public enum Result
         {
-            InProgress,
             Success,
-            ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ConnectionError
         }
 
-        public Result result = Result.InProgress;
+        public Result result;
         public string error;
         internal string url;
         internal AudioType type;
@@ -60,28 +57,27 @@ namespace UnityEngine.Networking
     {
         public static AudioClip GetContent(UnityWebRequest www)
         {
-            string name = Path.GetFileNameWithoutExtension(www.url);
             if (www.type == AudioType.WAV)
             {
                 using (WaveFileReader wav = new WaveFileReader(new MemoryStream(www.data)))
                 {
                     ISampleProvider samples = wav.ToSampleProvider();
-                    return clip(name, wav.WaveFormat.Channels, wav.WaveFormat.SampleRate, b => samples.Read(b));
+                    return clip(wav.WaveFormat.Channels, wav.WaveFormat.SampleRate, b => samples.Read(b));
                 }
             }
             using (MpegFile mp3 = new MpegFile(new MemoryStream(www.data)))
-                return clip(name, mp3.Channels, mp3.SampleRate, b => mp3.ReadSamples(b, 0, b.Length));
+                return clip(mp3.Channels, mp3.SampleRate, b => mp3.ReadSamples(b, 0, b.Length));
         }
 
         // Reads interleaved samples until the decoder has no more.
-        static AudioClip clip(string name, int channels, int frequency, Func<float[], int> read)
+        static AudioClip clip(int channels, int frequency, Func<float[], int> read)
         {
             List<float> all = new List<float>();
             float[] buffer = new float[4096];
             int n;
             while ((n = read(buffer)) > 0)
                 all.AddRange(new ArraySegment<float>(buffer, 0, n));
-            AudioClip c = AudioClip.Create(name, all.Count / channels, channels, frequency, false);
+            AudioClip c = AudioClip.Create("", all.Count / channels, channels, frequency, false);
             c.SetData(all.ToArray(), 0);
             return c;
         }

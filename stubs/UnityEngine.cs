@@ -308,7 +308,6 @@ namespace UnityEngine
 
     public class AudioClip
     {
-        public string name;
         public int samples;
         public int channels;
         public int frequency;
@@ -319,7 +318,6 @@ namespace UnityEngine
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             AudioClip c = new AudioClip();
-            c.name = name;
             c.samples = lengthSamples;
             c.channels = channels;
             c.frequency = frequency;

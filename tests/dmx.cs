@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Xunit;
 
@@ -11,7 +10,7 @@ public class dmx
         // Room beam 1 red at 2.0 (full), room beam 0 blue at 1.0 (half), recorded for 1 s.
         scene.type(m, "troom 0 false", "onR", "slider 1", "troom 1 false", "troom 0 true", "onB", "slider 0.5");
         scene.type(m, "recons 0 true", "onplay", "wait 1");
-        string path = Path.Combine(Path.GetTempPath(), "lights-" + Guid.NewGuid() + ".dmx");
+        string path = scene.temp(".dmx");
         scene.dialog(m, "onexportdmx", path);
         byte[] file = File.ReadAllBytes(path);
         File.Delete(path);

@@ -30,6 +30,11 @@ static class scene
         type(m, command);
     }
 
+    public static string temp(string extension)
+    {
+        return Path.Combine(Path.GetTempPath(), "lights-" + Guid.NewGuid() + extension);
+    }
+
     // Every overlay pixel holds the half-clear white that cleartext paints.
     public static bool cleared(main m)
     {

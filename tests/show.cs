@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using VLB;
@@ -6,11 +5,6 @@ using Xunit;
 
 public class show
 {
-    static string temp(string extension)
-    {
-        return Path.Combine(Path.GetTempPath(), "lights-" + Guid.NewGuid() + extension);
-    }
-
     [Fact]
     public void a_saved_show_loads_back_every_cue()
     {
@@ -19,7 +13,7 @@ public class show
         @record track = scene.records(m)[0];
         float[] mono = track.fimono, room = track.rirgb;
         Color[] colours = track.ccrgb;
-        string path = temp(".lig");
+        string path = scene.temp(".lig");
         scene.dialog(m, "onsave", path);
         byte[] file = File.ReadAllBytes(path);
         Assert.Equal(new byte[] { (byte)'l', (byte)'i', (byte)'g', 1, 8, 0, 0, 0 }, file[..8]);
@@ -51,7 +45,7 @@ public class show
         main m = scene.start();
         scene.type(m, "recons 0 true", "slider 0.5", "onplay", "wait 0.1");
 
-        string bad = temp(".lig");
+        string bad = scene.temp(".lig");
         File.WriteAllBytes(bad, new byte[] { (byte)'l', (byte)'a', (byte)'g', 1, 8, 0, 0, 0 });
         scene.dialog(m, "onload", bad);
         Assert.Contains("Bad file signature", m.error.text);
@@ -66,7 +60,7 @@ public class show
         wider.SendMessage("Start");
         foreach ((main other, string why) in new[] { (shorter, "Samples number mismatch"), (wider, "Back rgb number mismatch") })
         {
-            string path = temp(".lig");
+            string path = scene.temp(".lig");
             scene.dialog(other, "onsave", path);
             scene.dialog(m, "onload", path);
             Assert.Contains(why, m.error.text);

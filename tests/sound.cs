@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using NAudio.Wave;
@@ -12,7 +11,7 @@ public class sound
     {
         main m = scene.start();
         // 2.5 s of a steady 0.5, mono at 8000 Hz.
-        string path = Path.Combine(Path.GetTempPath(), "lights-" + Guid.NewGuid() + ".wav");
+        string path = scene.temp(".wav");
         using (WaveFileWriter w = new WaveFileWriter(path, WaveFormat.CreateIeeeFloatWaveFormat(8000, 1)))
             w.WriteSamples(Enumerable.Repeat(0.5f, 20000).ToArray(), 0, 20000);
 
