@@ -428,16 +428,6 @@ public class main : MonoBehaviour
     private void FixedUpdate()
     {
 
-        // Space holds the master intensity at full while pressed and drops it to zero on release.
-        if (Input.GetKeyDown(KeyCode.Space))
-        {
-            slider.value = 1;
-        }
-        if (Input.GetKeyUp(KeyCode.Space))
-        {
-            slider.value = 0;
-        }
-
         if (playing)
         {
             // The step that finds the clip end stops before reading samples or recording and
@@ -468,6 +458,18 @@ public class main : MonoBehaviour
     }
     void Update()
     {
+        // Space holds the master intensity at full while pressed and drops it to zero on release;
+        // the keys are read every frame, as a press or release lasts one frame and a frame may have
+        // no fixed step.
+        if (Input.GetKeyDown(KeyCode.Space))
+        {
+            slider.value = 1;
+        }
+        if (Input.GetKeyUp(KeyCode.Space))
+        {
+            slider.value = 0;
+        }
+
         // Moves the playhead marker across the waveform in proportion to elapsed time over the
         // clip length.
         float tp = AS.time * (rtdatas.rect.width) / (globalduration);
@@ -558,7 +560,7 @@ public class main : MonoBehaviour
 
         try
         {
-            FileStream s = File.OpenRead(path);
+            using FileStream s = File.OpenRead(path);
 
             Byte[] sig = new Byte[4];
             s.Read(sig, 0, 4);
@@ -683,7 +685,7 @@ public class main : MonoBehaviour
         if (path != null && path != "")
             try
             {
-                FileStream s = File.Create(path);
+                using FileStream s = File.Create(path);
                 // Frames are written at 100 per second, matching the cue resolution; a 10 s clip
                 // gives about 1000 frames.
                 for (float t = 0; t < AS.clip.length; t += 0.01f)
@@ -794,7 +796,7 @@ public class main : MonoBehaviour
                         for (int r = 0; r < records.Length; r++)
                         {
                             int npos = pos + d * records[r]._nsamples;
-                            float f = npos < records[r].fimono.Length ? records[r].fimono[npos] : 0;
+                            float f = npos < records[r].fimono.Length ? records[r].fimono[npos] * 2 : 0;
                             if (f != 0)
                             {
                                 maxinte = Math.Max(maxinte, f);

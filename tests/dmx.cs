@@ -7,7 +7,8 @@ public class dmx
     public void export_writes_each_beam_at_its_own_address_in_the_recorded_frames()
     {
         main m = scene.start();
-        // Room beam 1 red at 2.0 (full), room beam 0 blue at 1.0 (half), recorded for 1 s.
+        // Room beam 1 red at 2.0 (full), room beam 0 blue at 1.0 (half), face mono at 0.25,
+        // recorded for 1 s.
         scene.type(m, "troom 0 false", "onR", "slider 1", "troom 1 false", "troom 0 true", "onB", "slider 0.5");
         scene.type(m, "recons 0 true", "onplay", "wait 1");
         string path = scene.temp(".dmx");
@@ -20,5 +21,7 @@ public class dmx
         Assert.Equal(new byte[] { 0, 2 }, file[..2]);
         Assert.Equal(new byte[] { 127, 0, 0, 255, 255, 255, 0, 0 }, file[(50 * 514 + 2)..(50 * 514 + 10)]);
         Assert.Equal(new byte[8], file[(150 * 514 + 2)..(150 * 514 + 10)]);
+        // Face mono cues carry half the slider, 0.25 here, and export doubled.
+        Assert.Equal(new byte[] { 127, 127 }, file[(50 * 514 + 26)..(50 * 514 + 28)]);
     }
 }
