@@ -32,17 +32,18 @@ public class lights
         intensities(0, m.vfacemh);
 
         // The engine may run a frame with no fixed step; a press or release on it still counts.
-        foreach ((bool press, float expected) in new[] { (true, 1f), (false, 0f) })
+        void frame()
         {
-            if (press)
-                Input.press(KeyCode.Space);
-            else
-                Input.release(KeyCode.Space);
             m.SendMessage("Update");
             Input.endstep();
             scene.type(m, "wait 0.01");
-            intensities(expected, m.vfacemh);
         }
+        Input.press(KeyCode.Space);
+        frame();
+        intensities(1, m.vfacemh);
+        Input.release(KeyCode.Space);
+        frame();
+        intensities(0, m.vfacemh);
     }
 
     [Fact]
