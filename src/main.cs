@@ -809,8 +809,7 @@ public class main : MonoBehaviour
                     // Each frame is written as a two-byte little-endian channel count (512 gives
                     // 0x00 0x02) followed by channels 1 to 512, leaving out the unused byte at
                     // index 0.
-                    var chhhh = BitConverter.GetBytes(channels);
-                    s.Write(chhhh, 0, 2);
+                    s.Write(BitConverter.GetBytes(channels), 0, 2);
                     s.Write(datas, 1, (int)channels);
 
                 }
