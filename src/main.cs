@@ -353,7 +353,6 @@ public class main : MonoBehaviour
         {
             float maxinte = 0;
             int maxintecnt = 0;
-            maxintecnt = 0;
             Color maxintecol = new Color(0, 0, 0);
             for (rec = 0; rec < records.Length; rec++)
                 if (plays[rec].isOn)
@@ -379,7 +378,6 @@ public class main : MonoBehaviour
         {
             float maxinte = 0;
             int maxintecnt = 0;
-            maxintecnt = 0;
             Color maxintecol = new Color(0, 0, 0);
             for (rec = 0; rec < records.Length; rec++)
                 if (plays[rec].isOn)
@@ -403,7 +401,6 @@ public class main : MonoBehaviour
         {
             float maxinte = 0;
             int maxintecnt = 0;
-            maxintecnt = 0;
             Color maxintecol = new Color(0, 0, 0);
             for (rec = 0; rec < records.Length; rec++)
                 if (plays[rec].isOn)
