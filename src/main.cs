@@ -84,7 +84,7 @@ public class main : MonoBehaviour
 
         // Every track is rebuilt at the clip length in 10 ms steps, so loading a new sound
         // discards all recorded cues.
-        for (int n = 0; n < 8; n++)
+        for (int n = 0; n < records.Length; n++)
             records[n] = new @record((uint)(globalduration * 100), (uint)(vfacemono.Length), (uint)(vfacergb.Length), (uint)(vroom.Length), (uint)(vback.Length));
     }
 
