@@ -440,7 +440,7 @@ public class main : MonoBehaviour
                 // Maps the playback position in seconds to an interleaved sample index. Holding S
                 // drives intensity from the waveform amplitude times five.
                 int pos = (int)(playingpos * clipsize / AS.clip.length);
-                slider.value = (float)(samples[pos] * 5);
+                slider.value = samples[pos] * 5;
             }
 
             // Only the one armed track records, and recording happens before play() so the lights

@@ -156,8 +156,8 @@ public class record {
 		for( int i = 0 ; i < _nsamples * m.vfacergb.Length ; i++ ) {
 			// Converting to Color32 quantises each channel to a byte, so a saved and reloaded
 			// colour can differ slightly from the recorded one.
-			Color32 c = (Color32)fcrgb[i];
-			cs[i] = (uint)c.r;
+			Color32 c = fcrgb[i];
+			cs[i] = c.r;
 			cs[i] += ( (uint)c.g << 8 );
 			cs[i] += ( (uint)c.b << 16 );
 			cs[i] += ( (uint)c.a << 24 );
@@ -170,8 +170,8 @@ public class record {
 		a = new byte[ 4 * _nsamples * m.vroom.Length ];
 		cs = new uint[ _nsamples * m.vroom.Length ];
 		for( int i = 0 ; i < _nsamples * m.vroom.Length ; i++ ) {
-			Color32 c = (Color32)rcrgb[i];
-			cs[i] = (uint)c.r;
+			Color32 c = rcrgb[i];
+			cs[i] = c.r;
 			cs[i] += ( (uint)c.g << 8 );
 			cs[i] += ( (uint)c.b << 16 );
 			cs[i] += ( (uint)c.a << 24 );
@@ -184,8 +184,8 @@ public class record {
 		a = new byte[ 4 * _nsamples * m.vback.Length ];
 		cs = new uint[ _nsamples * m.vback.Length ];
 		for( int i = 0 ; i < _nsamples * m.vback.Length ; i++ ) {
-			Color32 c = (Color32)ccrgb[i];
-			cs[i] = (uint)c.r;
+			Color32 c = ccrgb[i];
+			cs[i] = c.r;
 			cs[i] += ( (uint)c.g << 8 );
 			cs[i] += ( (uint)c.b << 16 );
 			cs[i] += ( (uint)c.a << 24 );
@@ -203,7 +203,7 @@ public class record {
 		while( x < m.rtdatas2.rect.width ) {
 			// Maps texture column x to a sample; with 1000 samples and a 500-pixel-wide texture,
 			// column 250 reads sample 500.
-			int pos = (int)( ( (float)_nsamples * (float)x ) / (float)m.rtdatas2.rect.width );
+			int pos = (int)( ( (float)_nsamples * (float)x ) / m.rtdatas2.rect.width );
 			for( int y = 0 ; y < m.vfacemono.Length ; y++ ) {
 				Color c = new Color( 0.5f, 0.5f, 0.0f, 1.0f );
 				float a = fimono[ pos + y * _nsamples ];
