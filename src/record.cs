@@ -90,10 +90,10 @@ public class record {
 		Buffer.BlockCopy( a, 0, cs, 0, a.Length );
 		for( int i = 0 ; i < _nsamples * m.vfacergb.Length ; i++ ) {
 			Color32 c = default(Color32);
-			c.r = (byte)( cs[i] & 0x0000000ff );
-			c.g = (byte)( ( cs[i] >>8) & 0x0000000ff );
-			c.b = (byte)( ( cs[i] >>16) & 0x0000000ff );
-			c.a = (byte)( ( cs[i] >>24) & 0x0000000ff );
+			c.r = (byte)( cs[i] & 0xff );
+			c.g = (byte)( ( cs[i] >>8) & 0xff );
+			c.b = (byte)( ( cs[i] >>16) & 0xff );
+			c.a = (byte)( ( cs[i] >>24) & 0xff );
 			fcrgb[i] = c;
 		}
 		a = new byte[ 4 * _nsamples * m.vroom.Length ];
@@ -105,10 +105,10 @@ public class record {
 		Buffer.BlockCopy( a, 0, cs, 0, a.Length );
 		for( int i = 0 ; i < _nsamples * m.vroom.Length ; i++ ) {
 			Color32 c = default(Color32);
-			c.r = (byte)( cs[i] & 0x0000000ff );
-			c.g = (byte)( ( cs[i] >>8) & 0x0000000ff );
-			c.b = (byte)( ( cs[i] >>16) & 0x0000000ff );
-			c.a = (byte)( ( cs[i] >>24) & 0x0000000ff );
+			c.r = (byte)( cs[i] & 0xff );
+			c.g = (byte)( ( cs[i] >>8) & 0xff );
+			c.b = (byte)( ( cs[i] >>16) & 0xff );
+			c.a = (byte)( ( cs[i] >>24) & 0xff );
 			rcrgb[i] = c;
 		}
 		a = new byte[ 4 * _nsamples * m.vback.Length ];
@@ -120,10 +120,10 @@ public class record {
 		Buffer.BlockCopy( a, 0, cs, 0, a.Length );
 		for( int i = 0 ; i < _nsamples * m.vback.Length ; i++ ) {
 			Color32 c = default(Color32);
-			c.r = (byte)( cs[i] & 0x0000000ff );
-			c.g = (byte)( ( cs[i] >>8) & 0x0000000ff );
-			c.b = (byte)( ( cs[i] >>16) & 0x0000000ff );
-			c.a = (byte)( ( cs[i] >>24) & 0x0000000ff );
+			c.r = (byte)( cs[i] & 0xff );
+			c.g = (byte)( ( cs[i] >>8) & 0xff );
+			c.b = (byte)( ( cs[i] >>16) & 0xff );
+			c.a = (byte)( ( cs[i] >>24) & 0xff );
 			ccrgb[i] = c;
 		}
 
