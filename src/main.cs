@@ -526,12 +526,10 @@ public class main : MonoBehaviour
         {
             FileStream s = File.Create(path);
             Byte[] sig = new Byte[4];
-            {
-                sig[0] = (byte)'l';
-                sig[1] = (byte)'i';
-                sig[2] = (byte)'g';
-                sig[3] = 1;
-            }
+            sig[0] = (byte)'l';
+            sig[1] = (byte)'i';
+            sig[2] = (byte)'g';
+            sig[3] = 1;
             s.Write(sig, 0, 4);
             // BitConverter writes in the machine's byte order, and load reads it back with the
             // same method.
