@@ -572,7 +572,6 @@ public class main : MonoBehaviour
             {
                 records[r].load(s, r, this);
             }
-            s.Close();
         }
         catch (Exception e)
         {
@@ -808,7 +807,6 @@ public class main : MonoBehaviour
                     s.Write(datas, 1, (int)channels);
 
                 }
-                s.Close();
             }
             catch (Exception e)
             {
