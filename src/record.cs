@@ -252,7 +252,7 @@ public class record {
 	/// Stores the current lamp state at sample (int)(time * 100), i.e. 100 samples per second;
 	/// 2.345 s lands in sample 234.
 	/// </summary>
-	public void rec( int pos, main m ) {
+	public void rec( int ypos, main m ) {
 		for( int y = 0 ; y < m.vfacemono.Length ; y++ ) {
 			// Face mono uses the audio source time while the other groups use playingpos, so the
 			// two can land in different samples.
